@@ -175,6 +175,12 @@ namespace Bradanor.HairMaster.IO
 		OPT_Caption,
 		OPT_Animation,
 		RD_Caption,
-		RD_Angle
+		RD_Angle,
+		FD_Open,
+		FD_LookIn,
+		FD_FileName,
+		FD_FilesOfType,
+		FD_Cancel,
+		FD_Preview
 	}
 }
