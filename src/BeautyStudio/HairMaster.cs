@@ -271,6 +271,19 @@ namespace HairMaster
 			}
 		}
 
+		private static System.Threading.Mutex m_singleInstance;
+
+		/// <summary>
+		/// True when no other copy of the program runs; the named mutex is kept
+		/// for the life of the process.
+		/// </summary>
+		static bool IsSingleStarted()
+		{
+			bool createdNew;
+			m_singleInstance = new System.Threading.Mutex(true, "Bradanor.HairMaster", out createdNew);
+			return createdNew;
+		}
+
 		public HairMasterWnd(bool trial)
 		{
 			try

@@ -619,6 +619,122 @@ namespace HairMaster
             upInfo = new Bradanor.HairMaster.Panels.UPInfo(isTrialVersion);            
         }
 
+        private void HairMasterWnd_Load(object sender, EventArgs e)
+        {
+            projectPage = new ProjectPanel();
+            markFacePage = new MarkFacePage();
+            upUserNamePage = new UPUserName();
+            upFaceTypePage = new UPFaceType();
+            upColorTypePage = new UPColorType();
+            upEditPage = new UPEdit();
+            groupsPage = new GroupsPanel();
+            toolsPage = new ToolsPanel();
+            prnStartPage = new Bradanor.HairMaster.Print.WizPrintStartPage();
+            prnOptionsPage = new Bradanor.HairMaster.Print.WizPrintOptionsPage();
+            prnTemplatePage = new Bradanor.HairMaster.Print.WizPrintTemplate();
+            optionsPage = new OptionsPanel();
+
+            // the index of a page is its NextActivePage
+            animationPanel.Controls.AddRange(new Control[] { projectPage, markFacePage,
+                upUserNamePage, upFaceTypePage, upColorTypePage, upEditPage, groupsPage,
+                toolsPage, prnStartPage, prnOptionsPage, prnTemplatePage, optionsPage });
+
+            Application.AddMessageFilter(this);
+            ToolsManager.Instance.ToolChanged += toolsManager_ToolChanged;
+            workArea.ActiveLayerChanged += new WorkArea.ActiveLayerChangedHandler(workArea_ActiveLayerChanged);
+            markFacePage.CloseWizard += new EventHandler(markerPanel_CloseWizard);
+
+            Localize();
+            workArea_BaseLayerReplaced(workArea, EventArgs.Empty);
+            NextActivePage = 0;
+        }
+
+        private void HairMasterWnd_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (!workArea.IsModified)
+                return;
+
+            DialogResult dr = ShowMessage(XmlNodes.PromptNode_SaveChanges, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+            if (dr == DialogResult.Yes)
+                projectPage.SaveProject();
+            else if (dr == DialogResult.Cancel)
+                e.Cancel = true;
+        }
+
+        private void hmToolBar_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        {
+            hmToolBar.ResetAllChecking();
+            if (e.Button == projectBtn)
+            {
+                // a photo is opened when there is none: the work area then asks to mark the face
+                if (workArea.MainLayer == null && openDlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    try
+                    {
+                        workArea.AddLayer(openDlg.FileName, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageShower.ShowError(ex.Message);
+                    }
+                }
+                else
+                    DoProject();
+            }
+            else if (e.Button == userProfileBtn)
+                NextActivePage = 2;
+            else if (e.Button == groupsBtn)
+                NextActivePage = 6;
+            else if (e.Button == toolsBtn)
+                NextActivePage = 7;
+            else if (e.Button == printBtn)
+                NextActivePage = 8;
+            else if (e.Button == helpBtn)
+                ShowHelp();
+            else if (e.Button == liveUpdateBtn)
+                DoLiveUpdate();
+            else if (e.Button == exitBtn)
+                Close();
+
+            e.Button.Pushed = e.Button == projectBtn || e.Button == userProfileBtn ||
+                e.Button == groupsBtn || e.Button == toolsBtn || e.Button == printBtn;
+        }
+
+        private void hmToolBar_MouseMove(object sender, MouseEventArgs e)
+        {
+            // the window has no border: it is dragged by its toolbar
+            if (e.Button != MouseButtons.Left || m_thisResize)
+            {
+                m_prevLeftClick = Point.Empty;
+                return;
+            }
+            Point pos = Cursor.Position;
+            if (!m_prevLeftClick.IsEmpty)
+                this.Location = new Point(this.Left + pos.X - m_prevLeftClick.X, this.Top + pos.Y - m_prevLeftClick.Y);
+            m_prevLeftClick = pos;
+        }
+
+        private void DoMarker()
+        {
+            NextActivePage = 1;
+        }
+
+        private void DoProject()
+        {
+            NextActivePage = 0;
+            SwitchView(0);
+        }
+
+        public int NextActivePage
+        {
+            get { return m_nNextActivePage; }
+            set
+            {
+                m_nNextActivePage = value;
+                OnNextActivePageChanged();
+            }
+        }
+
         private void OnNextActivePageChanged()
         {
             if (NextActivePage >= 0 && NextActivePage < animationPanel.Controls.Count)

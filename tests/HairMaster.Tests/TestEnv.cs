@@ -76,7 +76,8 @@ namespace HairMaster.Tests
 		}
 
 		/// <summary>
-		/// Runs the action once on each new form of type T when it shows.
+		/// Runs the action once on each new form of type T when it shows
+		/// (for T = Form: on each new modal form).
 		/// </summary>
 		public MessageWatcher On<T>(Action<T> action) where T : Form
 		{
@@ -103,7 +104,7 @@ namespace HairMaster.Tests
 				}
 				foreach (KeyValuePair<Type, Action<Form>> handler in m_handlers)
 				{
-					if (handler.Key.IsInstanceOfType(f))
+					if (handler.Key == typeof(Form) ? f.Modal : handler.Key.IsInstanceOfType(f))
 					{
 						m_known.Add(f);
 						Action<Form> action = handler.Value;

@@ -88,6 +88,8 @@ namespace Bradanor.HairMaster.Gui
 				FinishSlide();
 			else
 				m_sliding.Left = m_slideFrom * (SlideSteps - m_slideStep) / SlideSteps;
+			// the panel may be transparent: repaint what the page uncovers
+			Invalidate(true);
 		}
 
 		private void FinishSlide()

@@ -18,6 +18,8 @@ namespace Bradanor.HairMaster.Gui
 
 		public FadeForm()
 		{
+			// the skins are laid out in pixels: no scaling to the system font
+			this.AutoScale = false;
 			m_fadeTimer = new Timer();
 			m_fadeTimer.Interval = 30;
 			m_fadeTimer.Tick += new EventHandler(fadeTimer_Tick);

@@ -278,6 +278,70 @@ namespace HairMaster
 			this.Close();
 		}
 
+		private void areaForResize_MouseDown(object sender, MouseEventArgs e)
+		{
+			m_thisResize = e.Button == MouseButtons.Left;
+			m_prevLeftClick = Cursor.Position;
+		}
+
+		private void areaForResize_MouseMove(object sender, MouseEventArgs e)
+		{
+			if (!m_thisResize)
+				return;
+
+			Point pos = Cursor.Position;
+			this.Size = new Size(Math.Max(MinimumSize.Width, this.Width + pos.X - m_prevLeftClick.X),
+				Math.Max(MinimumSize.Height, this.Height + pos.Y - m_prevLeftClick.Y));
+			m_prevLeftClick = pos;
+		}
+
+		private void areaForResize_MouseUp(object sender, MouseEventArgs e)
+		{
+			m_thisResize = false;
+			m_prevLeftClick = Point.Empty;
+			this.areaForResize.Location = new System.Drawing.Point(this.Size.Width - this.areaForResize.Size.Width,
+				this.Size.Height - this.areaForResize.Size.Height);
+			this.viewSwitch.Bounds =
+				Rectangle.FromLTRB(this.viewSwitch.Left, this.toolBarMat.Bottom, this.snapShot.Left, this.Height - 3);
+			webBrowserEx.Bounds = this.viewSwitch.Bounds;
+			workArea.Invalidate();
+		}
+
+		private void gradientPanel_Paint(object sender, PaintEventArgs e)
+		{
+		}
+
+		private void faceboolBtn_Click(object sender, System.EventArgs e)
+		{
+			OpenLink(XmlNodes.IN_Facebook);
+		}
+
+		private void picasaBtn_Click(object sender, System.EventArgs e)
+		{
+			OpenLink(XmlNodes.IN_Picasa);
+		}
+
+		private void twitterBtn_Click(object sender, System.EventArgs e)
+		{
+			OpenLink(XmlNodes.IN_Twitter);
+		}
+
+		/// <summary>
+		/// Opens the address the language file names for a network's button.
+		/// </summary>
+		private void OpenLink(XmlNodes node)
+		{
+			try
+			{
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(
+					localizer.GetAttribute(node, XmlAttributes.Value).ToString()));
+			}
+			catch (Exception ex)
+			{
+				MessageShower.ShowError(ex.Message);
+			}
+		}
+
 		private void minimizeBtn_Click(object sender, System.EventArgs e)
 		{
 			this.WindowState = FormWindowState.Minimized;

@@ -370,6 +370,19 @@ namespace HairMaster
 			this.workArea.DeleteKey();
 		}
 
+		private void favouriteMenu_Click(object sender, System.EventArgs e)
+		{
+			if (this.workArea.HasActiveLayer)
+			{
+				this.workArea.ActiveLayer.HasFavourite = !this.workArea.ActiveLayer.HasFavourite;
+				this.favouriteMenu.Checked = this.workArea.ActiveLayer.HasFavourite;
+			}
+		}
+
+		private void Properties_Click(object sender, System.EventArgs e)
+		{
+		}
+
 		#endregion menu handlers
 
 		private void addToSnapShot_Click(object sender, System.EventArgs e)
