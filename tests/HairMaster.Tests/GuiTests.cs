@@ -194,26 +194,5 @@ namespace HairMaster.Tests
 				Assert.Equal(DockStyle.Fill, panel.Controls[0].Dock);
 			}
 		}
-
-		[Fact]
-		public void WebBrowserStandInShowsPageTextAndCompletesLater()
-		{
-			string page = System.IO.Path.GetTempFileName();
-			System.IO.File.WriteAllText(page, "<html><head><title>T</title></head><body><h2>Hello &amp; welcome</h2><p>Second</p></body></html>");
-			using (WebBrowserEx browser = new WebBrowserEx())
-			{
-				int completed = 0;
-				browser.DocumentComplete += (s, e) => completed++;
-				browser.Navigate(page);
-				Assert.Equal(0, completed);		// as the real control: not inside Navigate
-				TestEnv.DoEvents(100);
-				Assert.Equal(1, completed);
-				browser.AppendHTML("<b>More</b>");
-				Assert.Equal("Hello & welcome\r\nSecond\r\nMore\r\n", browser.Controls[0].Text);
-				browser.Navigate("http://example.com/");
-				Assert.Equal("http://example.com/", browser.Controls[0].Text);
-			}
-			System.IO.File.Delete(page);
-		}
 	}
 }

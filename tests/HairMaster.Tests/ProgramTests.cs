@@ -444,7 +444,7 @@ namespace HairMaster.Tests
 		}
 
 		[Fact]
-		public void ProjectIsSavedWithCtrlSAndTheWindowAsksToSaveOnClose()
+		public void ProjectIsWrittenAgainUnderItsNameAndTheWindowAsksToSaveOnClose()
 		{
 			Open();
 			OpenPhotoAndMarkFace();
