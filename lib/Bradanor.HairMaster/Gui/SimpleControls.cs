@@ -19,10 +19,15 @@ namespace Bradanor.HairMaster.Gui
 	}
 
 	/// <summary>
-	/// A radio button of the skinned dialogs.
+	/// A radio button of the skinned dialogs, in their white text colour.
 	/// </summary>
 	public class SkinRadioButton : RadioButton, ISupportInitialize
 	{
+		public SkinRadioButton()
+		{
+			ForeColor = System.Drawing.Color.White;
+		}
+
 		public void BeginInit()
 		{
 		}
