@@ -271,17 +271,26 @@ namespace HairMaster
 			}
 		}
 
-		private static System.Threading.Mutex m_singleInstance;
+		private static FileStream m_singleInstance;
 
 		/// <summary>
-		/// True when no other copy of the program runs; the named mutex is kept
-		/// for the life of the process.
+		/// True when no other copy of the program runs: the first copy locks a byte of a
+		/// file in the temporary folder (a named mutex stays inside one process under Mono),
+		/// and the lock is kept for the life of the process.
 		/// </summary>
 		static bool IsSingleStarted()
 		{
-			bool createdNew;
-			m_singleInstance = new System.Threading.Mutex(true, "Bradanor.HairMaster", out createdNew);
-			return createdNew;
+			m_singleInstance = new FileStream(Path.Combine(Path.GetTempPath(), "Bradanor.HairMaster.lock"),
+				FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+			try
+			{
+				m_singleInstance.Lock(0, 1);
+				return true;
+			}
+			catch(IOException)
+			{
+				return false;
+			}
 		}
 
 		public HairMasterWnd(bool trial)
