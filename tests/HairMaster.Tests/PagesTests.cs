@@ -27,17 +27,6 @@ namespace HairMaster.Tests
 			}
 		}
 
-		private static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control c in parent.Controls)
-			{
-				T found = c as T ?? Find<T>(c);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
 		/// <summary>
 		/// A shown form with a work area and the page.
 		/// </summary>
@@ -82,7 +71,7 @@ namespace HairMaster.Tests
 
 				using (MessageWatcher w = TestEnv.Answer(DialogResult.OK).On<Form>(f =>
 				{
-					Find<TextBox>(f).Text = file;
+					TestEnv.Find<TextBox>(f).Text = file;
 					((Button)f.AcceptButton).PerformClick();
 				}))
 				{
@@ -117,7 +106,7 @@ namespace HairMaster.Tests
 					Assert.Equal(new[] { Localizer.Instance.GetString(XmlNodes.UP_EnterName) }, w.Texts);
 				}
 				Assert.False(wa.IsModified);
-				Find<TextBox>(namePage).Text = " Ann ";
+				TestEnv.Find<TextBox>(namePage).Text = " Ann ";
 				Assert.Equal(0, namePage.OnWizardNext(sheet));
 				Assert.Equal("Ann", wa.WorkAreaInfo.UserName);
 				Assert.True(wa.IsModified);
@@ -126,10 +115,10 @@ namespace HairMaster.Tests
 				facePage.OnPageSetActive(sheet);
 				Assert.Equal(1, sheet.View);
 				Assert.True(UPFaceDlg.Instance.Visible);
-				Find<ListBox>(facePage).SelectedIndex = 1;
+				TestEnv.Find<ListBox>(facePage).SelectedIndex = 1;
 				string type = Localizer.Instance.GetString(XmlNodes.UP_FaceTypes).Split(';')[1];
 				Assert.Equal(type, wa.WorkAreaInfo.FaceType);
-				Assert.EndsWith(": " + type, Find<Label>(UPFaceDlg.Instance).Text);
+				Assert.EndsWith(": " + type, TestEnv.Find<Label>(UPFaceDlg.Instance).Text);
 				UPFaceDlg.Instance.Dispose();
 			}
 		}

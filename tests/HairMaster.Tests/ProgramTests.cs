@@ -34,17 +34,6 @@ namespace HairMaster.Tests
 			return method.Invoke(method.IsStatic ? null : owner, args);
 		}
 
-		private static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control c in parent.Controls)
-			{
-				T found = c as T ?? Find<T>(c);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
 		private static string Photo()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "hm-photo-" + Guid.NewGuid().ToString("N") + ".png");
@@ -96,7 +85,7 @@ namespace HairMaster.Tests
 			string file = Photo();
 			using (TestEnv.Answer(DialogResult.OK).On<Form>(f =>
 			{
-				Find<TextBox>(f).Text = file;
+				TestEnv.Find<TextBox>(f).Text = file;
 				((System.Windows.Forms.Button)f.AcceptButton).PerformClick();
 			}))
 			{
@@ -121,7 +110,7 @@ namespace HairMaster.Tests
 		/// </summary>
 		private void AddGroupPicture(int index)
 		{
-			Call(Page, "thumbs_ThumbClick", Find<ThumbView>(Page), new ThumbClickEventArgs(index));
+			Call(Page, "thumbs_ThumbClick", TestEnv.Find<ThumbView>(Page), new ThumbClickEventArgs(index));
 		}
 
 		private static Message Key(Keys key)
@@ -265,12 +254,12 @@ namespace HairMaster.Tests
 				Assert.Single(w.Texts);
 				Assert.IsType<UPUserName>(Page);
 			}
-			Find<TextBox>(Page).Text = "Ann";
+			TestEnv.Find<TextBox>(Page).Text = "Ann";
 			next.PerformClick();
 			Assert.IsType<UPFaceType>(Page);
-			Find<ListBox>(Page).SelectedIndex = 1;
+			TestEnv.Find<ListBox>(Page).SelectedIndex = 1;
 			next.PerformClick();
-			Find<ListBox>(Page).SelectedIndex = 2;
+			TestEnv.Find<ListBox>(Page).SelectedIndex = 2;
 			next.PerformClick();
 			Assert.IsType<UPEdit>(Page);
 			Assert.Equal("Ann", Area.WorkAreaInfo.UserName);

@@ -38,6 +38,20 @@ namespace HairMaster.Tests
 		}
 
 		/// <summary>
+		/// The first control of type T below the parent, depth first.
+		/// </summary>
+		public static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control c in parent.Controls)
+			{
+				T found = c as T ?? Find<T>(c);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// Lets the forms handle their messages for a while.
 		/// </summary>
 		public static void DoEvents(int milliseconds = 100)
