@@ -253,6 +253,13 @@ namespace HairMaster.Tests
 			Assert.Equal("Hair: pic0", layers[1].PartInfo.ToString(Bradanor.HairMaster.IO.Localizer.Instance));
 			WorkAreaInfo snap = (WorkAreaInfo)m_area.WorkAreaInfo.GetSnapShots().Cast<object>().Single();
 			Assert.True(snap.Picture.Width <= 128 && snap.Picture.Width > snap.Picture.Height);
+
+			// a file that holds anything but a project is refused before it is built
+			string other = Path.Combine(m_dir, "other.hpr");
+			using (FileStream stream = File.Create(other))
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new Version(1, 2));
+			Assert.Throws<System.Runtime.Serialization.SerializationException>(() => m_area.LoadProject(other));
+			Assert.Equal("Ann", m_area.WorkAreaInfo.UserName);
 		}
 
 		[Fact]

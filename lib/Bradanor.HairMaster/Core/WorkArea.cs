@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Bradanor.HairMaster.Core.Actions;
@@ -831,11 +832,29 @@ namespace Bradanor.HairMaster.Core
 			WorkAreaInfo info;
 			using (FileStream stream = File.OpenRead(path))
 			{
-				info = (WorkAreaInfo)new BinaryFormatter().Deserialize(stream);
+				info = (WorkAreaInfo)new BinaryFormatter { Binder = new ProjectBinder() }.Deserialize(stream);
 			}
 			info.m_strFileName = path;
 			LoadFromWorkAreaInfo(info, true);
 			Raise(ProjectLoaded);
+		}
+
+		/// <summary>
+		/// Lets a project file name only the types a project is made of, so that reading
+		/// a file builds nothing else.
+		/// </summary>
+		private class ProjectBinder : SerializationBinder
+		{
+			private static readonly Type[] m_types = { typeof(WorkAreaInfo), typeof(LayerInfo), typeof(PartInfo),
+				typeof(List<LayerInfo>), typeof(System.Collections.ArrayList), typeof(RectangleF), typeof(PointF) };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName, false);
+				if (!m_types.Contains(type))
+					throw new SerializationException("Not a project file: it holds " + typeName + ".");
+				return type;
+			}
 		}
 
 		/// <summary>Takes the scene into WorkAreaInfo with a small picture of it.</summary>

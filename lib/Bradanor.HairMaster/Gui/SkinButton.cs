@@ -178,7 +178,7 @@ namespace Bradanor.HairMaster.Gui
 				}
 			}
 
-			if (down && skin == null)
+			if (down && skin == null && !ShowPushing)
 				rect.Offset(1, 1);
 			TextFormatFlags flags = TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak;
 			TextRenderer.DrawText(e.Graphics, Text, Font, rect, Enabled ? ForeColor : SystemColors.GrayText, flags);

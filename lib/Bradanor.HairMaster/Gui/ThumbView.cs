@@ -242,6 +242,11 @@ namespace Bradanor.HairMaster.Gui
 
 		public void ClearItems()
 		{
+			foreach (ThumbItem item in m_items)
+			{
+				if (item.m_image != null)
+					item.m_image.Dispose();
+			}
 			m_items.Clear();
 			m_firstVisibleRow = 0;
 			m_hover = -1;

@@ -240,7 +240,8 @@ namespace Bradanor.HairMaster.MarshalDialogs
 					entries.Add(sub.Name);
 					texts.Add("[" + sub.Name + "]");
 				}
-				string pattern = String.Join("|", m_filter.Split(';').Select(p => Regex.Escape(p.Trim()).Replace(@"\*", ".*").Replace(@"\?", ".")));
+				// as in Windows, *.* stands for every file, with an extension or without
+				string pattern = String.Join("|", m_filter.Split(';').Select(p => Regex.Escape(p.Trim() == "*.*" ? "*" : p.Trim()).Replace(@"\*", ".*").Replace(@"\?", ".")));
 				Regex match = new Regex("^(" + pattern + ")$", RegexOptions.IgnoreCase);
 				foreach (FileInfo file in dir.GetFiles().Where(f => Visible(f) && match.IsMatch(f.Name)).OrderBy(f => f.Name, StringComparer.OrdinalIgnoreCase))
 				{
@@ -290,7 +291,16 @@ namespace Bradanor.HairMaster.MarshalDialogs
 			string name = m_nameBox.Text.Trim();
 			if (name.Length == 0)
 				return;
-			string path = Path.GetFullPath(Path.Combine(m_folder, name));
+			string path;
+			try
+			{
+				path = Path.GetFullPath(Path.Combine(m_folder, name));
+			}
+			catch (Exception)
+			{
+				// not a path (a wildcard or another character a path can't hold): neither a folder nor a file
+				path = String.Empty;
+			}
 			if (Directory.Exists(path))
 			{
 				ShowFolder(path);
