@@ -38,8 +38,6 @@ namespace HairMaster
 
 		public void SetWorkArea(Bradanor.HairMaster.Core.WorkArea workArea)
 		{
-			m_workArea = workArea;
-
 			if (m_workArea != null)
 			{
 				// detach handler
@@ -48,7 +46,12 @@ namespace HairMaster
 				m_workArea.LayerRemoved -= new EventHandler(workArea_LayerRemoved);
 				m_workArea.MouseDown -= new MouseEventHandler(workArea_MouseDown);
 				m_workArea.MouseUp -= new MouseEventHandler(workArea_MouseDown);
+			}
 
+			m_workArea = workArea;
+
+			if (m_workArea != null)
+			{
 				// attach handler
 				m_workArea.ActiveLayerChanged += new Bradanor.HairMaster.Core.WorkArea.ActiveLayerChangedHandler(workArea_ActiveLayerChanged);
 				m_workArea.LayerAdded += new EventHandler(workArea_LayerAdded);
@@ -72,6 +75,7 @@ namespace HairMaster
 				{
 					m_workArea.ActiveLayerChanged -= new Bradanor.HairMaster.Core.WorkArea.ActiveLayerChangedHandler(workArea_ActiveLayerChanged);
 					m_workArea.LayerAdded -= new EventHandler(workArea_LayerAdded);
+					m_workArea.LayerRemoved -= new EventHandler(workArea_LayerRemoved);
 					m_workArea.MouseDown -= new MouseEventHandler(workArea_MouseDown);
 					m_workArea.MouseUp -= new MouseEventHandler(workArea_MouseDown);
 				}
@@ -416,7 +420,7 @@ namespace HairMaster
 							layersView.AddItem(layer.PaintImage.Clone() as Image,
 											   string.Empty,
 											   new Size(size.Width / 4, size.Height - 12),
-											   layer.PartInfo.ToString(m_localizer) );
+											   layer.PartInfo == null ? string.Empty : layer.PartInfo.ToString(m_localizer) );
 							if (layer.Active)
 							{
 								layersView.SetItemState(m_workArea.Items.Count - i - 1,
@@ -528,9 +532,10 @@ namespace HairMaster
 				m_workArea.CapturedItems.Clear();
 
 			// deselect other
-				foreach (Layer layer in m_workArea.Items)
+				foreach (IWAObject obj in m_workArea.Items)
 				{
-					if (!layer.Equals(layerToSelect) &&
+					Layer layer = obj as Layer;
+					if (layer != null && !layer.Equals(layerToSelect) &&
 						(Control.ModifierKeys != Keys.Control) )
 					{
 						layer.Active = false;
@@ -759,7 +764,11 @@ namespace HairMaster
 			if (Width != 0 && Height != 0)
 			{
 				IntPtr ir = Bradanor.HairMaster.Core.NativeMethods.CreateRoundRectRgn(0, 0, Width, Height, 10, 10);
+				Region old = Region;
 				Region = Region.FromHrgn(ir);
+				Region.ReleaseHrgn(ir);
+				if (old != null)
+					old.Dispose();
 			}
 
 			base.OnResize (e);

@@ -190,8 +190,8 @@ namespace HairMaster
 					{
 						if(File.Exists(currUserPrefFileName))
 						{
-							DirectoryInfo all =  new DirectoryInfo(Path.GetDirectoryName(allUserPrefFileName));
-							DirectoryInfo curr = new DirectoryInfo(Path.GetDirectoryName(currUserPrefFileName));
+							FileInfo all =  new FileInfo(allUserPrefFileName);
+							FileInfo curr = new FileInfo(currUserPrefFileName);
 							if(all.LastWriteTimeUtc < curr.LastWriteTimeUtc)
 								HMHelper.ProgramMode = Mode.UserProgramData;
 							else
@@ -211,6 +211,10 @@ namespace HairMaster
 				if(preferencer == null)
 					throw new FileNotFoundException("File preferences.dat " +
 						"not found. Can't start the program!");
+
+				if(langDir == null)
+					throw new FileNotFoundException("preferences.dat names no " +
+						"language file. Can't start the program!");
 
 				Localizer.Instance = new Localizer(langDir.ToString(),
 					(byte)(XmlAttributes.Description|XmlAttributes.HelpTopicID));
@@ -323,7 +327,7 @@ namespace HairMaster
 			catch(Exception ex)
 			{
 				MessageShower.ShowError(ex.Message);
-				Application.Exit();
+				Environment.Exit(1);
 			}
 		}
 

@@ -87,7 +87,7 @@ namespace HairMaster
                     
                     case Keys.C:
                         {
-                            if (Control.ModifierKeys == Keys.Control)
+                            if (Control.ModifierKeys == Keys.Control && !(Control.FromHandle(m.HWnd) is TextBoxBase))
                             {
                                 copy.PerformClick();
                             }
@@ -97,7 +97,7 @@ namespace HairMaster
                     
                     case Keys.V:
                         {
-                            if (Control.ModifierKeys == Keys.Control)
+                            if (Control.ModifierKeys == Keys.Control && !(Control.FromHandle(m.HWnd) is TextBoxBase))
                             {
                                 paste.PerformClick();
                             }
@@ -107,11 +107,11 @@ namespace HairMaster
                     
                     case Keys.Z:
                         {
-                            if (Control.ModifierKeys == Keys.Shift)
+                            if (Control.ModifierKeys == Keys.Shift && !(Control.FromHandle(m.HWnd) is TextBoxBase))
                             {
                                 workArea.Redo();
                             }
-                            else if (Control.ModifierKeys == Keys.Control)
+                            else if (Control.ModifierKeys == Keys.Control && !(Control.FromHandle(m.HWnd) is TextBoxBase))
                             {
                                     workArea.Undo();							  
                             }
@@ -283,8 +283,9 @@ namespace HairMaster
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageShower.ShowError(ex.Message);
             }
         }
 
@@ -337,8 +338,9 @@ namespace HairMaster
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageShower.ShowError(ex.Message);
             }
         }
 
@@ -504,12 +506,16 @@ namespace HairMaster
             PreviewPane preview = ((ExFileDialog)openDlg).RightControl as PreviewPane;
             if (((ExFileDialog)openDlg).FileName.Trim() != "" && preview != null)
             {
+                if (preview.pictureBox.Image != null)
+                    preview.pictureBox.Image.Dispose();
                 try
                 {
-                    Image thumbnail = DrawHelper.GetResampleThumb(HMImageLoader.ImageFromFile(
-                        ((ExFileDialog)openDlg).FileName), preview.Size);
+                    using (Image image = HMImageLoader.ImageFromFile(((ExFileDialog)openDlg).FileName))
+                    {
+                        Image thumbnail = DrawHelper.GetResampleThumb(image, preview.Size);
 
-                    preview.pictureBox.Image = thumbnail;
+                        preview.pictureBox.Image = thumbnail;
+                    }
                 }
                 catch (Exception)
                 {

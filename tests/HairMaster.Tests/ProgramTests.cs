@@ -118,6 +118,25 @@ namespace HairMaster.Tests
 			return Message.Create(IntPtr.Zero, 0x101, (IntPtr)(int)key, IntPtr.Zero);
 		}
 
+		/// <summary>
+		/// A key let go in the control while a modifier is held: Control.ModifierKeys reads Mono's X11 keyboard state.
+		/// </summary>
+		private void Typed(Control target, Keys modifier, Keys key)
+		{
+			object keyboard = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("Keyboard", All).GetValue(null);
+			byte[] state = (byte[])Field(keyboard, "key_state_table");
+			state[(int)modifier] |= 0x80;
+			try
+			{
+				Message m = Message.Create(target.Handle, 0x101, (IntPtr)(int)key, IntPtr.Zero);
+				m_wnd.PreFilterMessage(ref m);
+			}
+			finally
+			{
+				state[(int)modifier] &= 0x7f;
+			}
+		}
+
 		public void Dispose()
 		{
 			if (m_wnd != null && !m_wnd.IsDisposed)
@@ -301,6 +320,17 @@ namespace HairMaster.Tests
 			Assert.Equal(2, Area.Items.Count);
 			((SkinButton)Field(m_wnd, "redoBtn")).PerformClick();
 			Assert.Single(Area.Items);
+
+			// keys typed in a text box stay there: a capital Z redoes nothing, Ctrl+V pastes no layers,
+			// Ctrl+C leaves the copied text on the clipboard
+			((SkinButton)Field(m_wnd, "undoBtn")).PerformClick();
+			TextBox name = TestEnv.Find<TextBox>((Control)Field(m_wnd, "upUserNamePage"));
+			Typed(name, Keys.ShiftKey, Keys.Z);
+			Typed(name, Keys.ControlKey, Keys.V);
+			Assert.Equal(2, Area.Items.Count);
+			Clipboard.SetText("Ann");
+			Typed(name, Keys.ControlKey, Keys.C);
+			Assert.Equal("Ann", Clipboard.GetText());
 		}
 
 		[Fact]
@@ -430,6 +460,11 @@ namespace HairMaster.Tests
 			Call(dlg, "layersView_ThumbClick", view, new ThumbClickEventArgs(0));
 			((System.Windows.Forms.Button)Field(dlg, "layerBackBtn")).PerformClick();
 			Assert.Equal(new[] { Area.MainLayer, second, first }, Area.Items.Cast<Layer>());
+
+			// while the face is marked the work area holds the marks too: a click passes over them
+			Area.Items.Add(new Outline(PointF.Empty));
+			Call(dlg, "layersView_ThumbClick", view, new ThumbClickEventArgs(1));
+			Assert.Equal(4, Area.Items.Count);
 		}
 
 		[Fact]

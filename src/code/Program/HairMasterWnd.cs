@@ -353,7 +353,7 @@ namespace HairMaster
 			if (this.Size != screenSize)
 			{
 				areaForResize.Visible = false;
-				this.Location = new Point(0, 0);
+				this.Location = Screen.PrimaryScreen.WorkingArea.Location;
 				this.Size = screenSize;
 				this.viewSwitch.Bounds =
 					Rectangle.FromLTRB(this.viewSwitch.Left, this.toolBarMat.Bottom, this.snapShot.Left, this.Height - 3);

@@ -190,7 +190,7 @@ namespace HairMaster
 		private void LoadHTML()
 		{
 			object val = Preferencer.Instance.GetAttribute(XmlNodes.SelectedURL, XmlAttributes.Value);
-			if (!String.IsNullOrEmpty(val.ToString()) && HMHelper.InternetConnectionIsExist(val.ToString()))
+			if (val != null && !String.IsNullOrEmpty(val.ToString()) && HMHelper.InternetConnectionIsExist(val.ToString()))
 			{
 				object serc = Preferencer.Instance.GetAttribute(XmlNodes.SelectedURL, XmlAttributes.Value);
 				if (serc != null)
