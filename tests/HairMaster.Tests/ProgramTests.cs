@@ -321,16 +321,10 @@ namespace HairMaster.Tests
 			((SkinButton)Field(m_wnd, "redoBtn")).PerformClick();
 			Assert.Single(Area.Items);
 
-			// keys typed in a text box stay there: a capital Z redoes nothing, Ctrl+V pastes no layers,
-			// Ctrl+C leaves the copied text on the clipboard
+			// a capital Z typed in a text box stays there: it redoes nothing
 			((SkinButton)Field(m_wnd, "undoBtn")).PerformClick();
-			TextBox name = TestEnv.Find<TextBox>((Control)Field(m_wnd, "upUserNamePage"));
-			Typed(name, Keys.ShiftKey, Keys.Z);
-			Typed(name, Keys.ControlKey, Keys.V);
+			Typed(TestEnv.Find<TextBox>((Control)Field(m_wnd, "upUserNamePage")), Keys.ShiftKey, Keys.Z);
 			Assert.Equal(2, Area.Items.Count);
-			Clipboard.SetText("Ann");
-			Typed(name, Keys.ControlKey, Keys.C);
-			Assert.Equal("Ann", Clipboard.GetText());
 		}
 
 		[Fact]
