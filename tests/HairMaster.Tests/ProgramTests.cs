@@ -128,7 +128,8 @@ namespace HairMaster.Tests
 			state[(int)modifier] |= 0x80;
 			try
 			{
-				Message m = Message.Create(target.Handle, 0x101, (IntPtr)(int)key, IntPtr.Zero);
+				Message m = Key(key);
+				m.HWnd = target.Handle;
 				m_wnd.PreFilterMessage(ref m);
 			}
 			finally
