@@ -204,7 +204,7 @@ namespace HairMaster
                         Layer layer = new Layer(workArea);
                         layer.BaseImage = b.Clone() as Image;
                         Point p = workArea.PointToClient(new Point(e.X, e.Y));
-                        layer.DisplayRectangle = (RectangleF)
+                        layer.DisplayRectangle =
                             workArea.FromScreen(new Rectangle(
                             p.X - b.Width / 2,
                             p.Y - b.Height / 2,
@@ -238,7 +238,7 @@ namespace HairMaster
         {
             try
             {
-                object attrValue = ((Localizer)Preferencer.Instance).GetAttribute(XmlNodes.LiveUpdate, XmlAttributes.Path);
+                object attrValue = Preferencer.Instance.GetAttribute(XmlNodes.LiveUpdate, XmlAttributes.Path);
                 if (attrValue != null)
                 {
                     string path = attrValue.ToString();
@@ -293,7 +293,7 @@ namespace HairMaster
         {
             try
             {
-                object attrValue = ((Localizer)Preferencer.Instance).GetAttribute(XmlNodes.Help, XmlAttributes.Path);
+                object attrValue = Preferencer.Instance.GetAttribute(XmlNodes.Help, XmlAttributes.Path);
                 if (attrValue != null)
                 {
                     string path = attrValue.ToString();
@@ -503,14 +503,14 @@ namespace HairMaster
 
         private void openDlg_SelectionChanged(object sender, EventArgs e)
         {
-            PreviewPane preview = ((ExFileDialog)openDlg).RightControl as PreviewPane;
-            if (((ExFileDialog)openDlg).FileName.Trim() != "" && preview != null)
+            PreviewPane preview = openDlg.RightControl as PreviewPane;
+            if (openDlg.FileName.Trim() != "" && preview != null)
             {
                 if (preview.pictureBox.Image != null)
                     preview.pictureBox.Image.Dispose();
                 try
                 {
-                    using (Image image = HMImageLoader.ImageFromFile(((ExFileDialog)openDlg).FileName))
+                    using (Image image = HMImageLoader.ImageFromFile(openDlg.FileName))
                     {
                         Image thumbnail = DrawHelper.GetResampleThumb(image, preview.Size);
 
@@ -527,7 +527,7 @@ namespace HairMaster
         private void openDlg_InitDone(object sender, EventArgs e)
         {
             ExFileDialog dlg = sender as ExFileDialog;
-            PreviewPane preview = ((ExFileDialog)dlg).RightControl as PreviewPane;
+            PreviewPane preview = dlg.RightControl as PreviewPane;
             if (preview == null)
                 return;
             preview.ShowSnapshotCheckbox(false);
@@ -568,15 +568,15 @@ namespace HairMaster
         {
             int idx = 0;
 
-            if (((AnimationPanel)animationPanel).PrevShowedPanel != -1)
+            if (animationPanel.PrevShowedPanel != -1)
             {
-                idx = ((AnimationPanel)animationPanel).PrevShowedPanel;
+                idx = animationPanel.PrevShowedPanel;
             }
 
-            if (idx < ((ToolBar)hmToolBar).Buttons.Count)
+            if (idx < hmToolBar.Buttons.Count)
             {
                 ToolBarButtonClickEventArgs args = new ToolBarButtonClickEventArgs(
-                    ((ToolBar)hmToolBar).Buttons[idx]);
+                    hmToolBar.Buttons[idx]);
                 hmToolBar_ButtonClick(hmToolBar, args);
             }
         }

@@ -51,12 +51,9 @@ namespace HairMaster
 					}
 				}
 
-				object id = localizer.GetAttribute(XmlNodes.OP_HairMaster, XmlAttributes.id);
-
 				// Загрузка иконок панели инструментов
 				hmToolBar.NormalImages.Clear();
 
-				object bw;
 				ArrayList buttons	= new ArrayList();
 
 				for (XmlNodes xmlNode = XmlNodes.IN_OpenImage; xmlNode <= XmlNodes.IN_Paint; xmlNode++)
@@ -120,22 +117,22 @@ namespace HairMaster
 				this.toolTip.SetToolTip(nextBtn, localizer.GetHint(XmlNodes.IN_Next));
 
 				// Размер кнопок панели инструментов
-				id = localizer.GetAttribute(XmlNodes.OP_Toolbar, XmlAttributes.width);
-				bw = localizer.GetAttribute(XmlNodes.OP_Toolbar, XmlAttributes.height);
+				object width = localizer.GetAttribute(XmlNodes.OP_Toolbar, XmlAttributes.width);
+				object height = localizer.GetAttribute(XmlNodes.OP_Toolbar, XmlAttributes.height);
 				this.hmToolBar.ButtonSize = 
-					new System.Drawing.Size(id != null ? Convert.ToInt32(id) : this.hmToolBar.ButtonSize.Width,
-											bw != null ? Convert.ToInt32(bw) : this.hmToolBar.ButtonSize.Height);
+					new System.Drawing.Size(width != null ? Convert.ToInt32(width) : this.hmToolBar.ButtonSize.Width,
+											height != null ? Convert.ToInt32(height) : this.hmToolBar.ButtonSize.Height);
 				hmToolBar.LogoImage = localizer.GetImage(XmlNodes.OP_Logo);
 
 				this.minimizeBtn.Text = String.Empty;
 				this.minimizeBtn.NormalSkin = localizer.GetImage(XmlNodes.IN_Minimize, XmlAttributes.Normal);
 				this.minimizeBtn.ActiveSkin = localizer.GetImage(XmlNodes.IN_Minimize, XmlAttributes.Active);
 				this.minimizeBtn.PressedSkin = localizer.GetImage(XmlNodes.IN_Minimize, XmlAttributes.Pressed);
-				this.maximazeBtn.Text = String.Empty;
+				this.maximizeBtn.Text = String.Empty;
 
-				this.maximazeBtn.NormalSkin = localizer.GetImage(XmlNodes.IN_Maximize, XmlAttributes.Normal);
-				this.maximazeBtn.ActiveSkin = localizer.GetImage(XmlNodes.IN_Maximize, XmlAttributes.Active);
-				this.maximazeBtn.PressedSkin = localizer.GetImage(XmlNodes.IN_Maximize, XmlAttributes.Pressed);
+				this.maximizeBtn.NormalSkin = localizer.GetImage(XmlNodes.IN_Maximize, XmlAttributes.Normal);
+				this.maximizeBtn.ActiveSkin = localizer.GetImage(XmlNodes.IN_Maximize, XmlAttributes.Active);
+				this.maximizeBtn.PressedSkin = localizer.GetImage(XmlNodes.IN_Maximize, XmlAttributes.Pressed);
 				this.closeBtn.Text = String.Empty;
 				this.closeBtn.NormalSkin = localizer.GetImage(XmlNodes.IN_Close, XmlAttributes.Normal);
 				this.closeBtn.ActiveSkin = localizer.GetImage(XmlNodes.IN_Close, XmlAttributes.Active);
@@ -256,7 +253,7 @@ namespace HairMaster
 				// Инициализация подсказок
 				SwitchView(0);
 				this.toolTip.SetToolTip(minimizeBtn, localizer.GetHint(XmlNodes.IN_Minimize));
-				this.toolTip.SetToolTip(maximazeBtn, localizer.GetHint(XmlNodes.IN_Maximize));
+				this.toolTip.SetToolTip(maximizeBtn, localizer.GetHint(XmlNodes.IN_Maximize));
 				this.toolTip.SetToolTip(closeBtn, localizer.GetHint(XmlNodes.IN_Close));
 				this.toolTip.SetToolTip(layersBtn, localizer.GetHint(XmlNodes.IN_LayersBtn));
 				this.toolTip.SetToolTip(snapShotBtn, localizer.GetHint(XmlNodes.IN_SnapShotBtn));
@@ -311,7 +308,7 @@ namespace HairMaster
 		{
 		}
 
-		private void faceboolBtn_Click(object sender, System.EventArgs e)
+		private void facebookBtn_Click(object sender, System.EventArgs e)
 		{
 			OpenLink(XmlNodes.IN_Facebook);
 		}
@@ -347,7 +344,7 @@ namespace HairMaster
 			this.WindowState = FormWindowState.Minimized;
 		}
 
-		private void maximazeBtn_Click(object sender, System.EventArgs e)
+		private void maximizeBtn_Click(object sender, System.EventArgs e)
 		{
 			Size screenSize = Screen.PrimaryScreen.WorkingArea.Size;
 			if (this.Size != screenSize)

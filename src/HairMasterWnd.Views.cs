@@ -192,9 +192,7 @@ namespace HairMaster
 			object val = Preferencer.Instance.GetAttribute(XmlNodes.SelectedURL, XmlAttributes.Value);
 			if (val != null && !String.IsNullOrEmpty(val.ToString()) && HMHelper.InternetConnectionIsExist(val.ToString()))
 			{
-				object serc = Preferencer.Instance.GetAttribute(XmlNodes.SelectedURL, XmlAttributes.Value);
-				if (serc != null)
-					this.webBrowserEx.Navigate(serc.ToString());
+				this.webBrowserEx.Navigate(val.ToString());
 			}
 			else
 			{
@@ -219,13 +217,13 @@ namespace HairMaster
 					{
 						using (StreamReader htmlCode = new StreamReader(Preferencer.CurrentDir + "\\" + hpath))
 						{
-							StringBuilder T = new StringBuilder();
-							string S = String.Empty;
-							while ((S = htmlCode.ReadLine()) != null)
+							StringBuilder html = new StringBuilder();
+							string line = String.Empty;
+							while ((line = htmlCode.ReadLine()) != null)
 							{
-								T.Append(S);
+								html.Append(line);
 							}
-							this.webBrowserEx.AppendHTML(T.ToString());
+							this.webBrowserEx.AppendHTML(html.ToString());
 							this.webBrowserEx.Tag = "Loaded";
 						}
 					}
@@ -483,7 +481,6 @@ namespace HairMaster
 		private void workArea_ProjectLoaded(object sender, System.EventArgs e)
 		{
 			this.snapShot.ClearSnapshots();
-			WorkAreaInfo tmp = this.workArea.WorkAreaInfo;
 			Application.DoEvents();
 
 			// add snapshots if available
@@ -503,7 +500,7 @@ namespace HairMaster
 
 		private void workArea_BeginSerialize(object sender, System.EventArgs e)
 		{
-			if (this.workArea.WorkAreaInfo != null && ((CollectionBase)this.snapShot.Items).Count > 0)
+			if (this.workArea.WorkAreaInfo != null && this.snapShot.Items.Count > 0)
 			{
 				this.workArea.WorkAreaInfo.ClearSnapShots();
 				this.workArea.WorkAreaInfo.LoadSnapShots(snapShot.GetSnapshots());
@@ -663,8 +660,8 @@ namespace HairMaster
 			vScrollBar.Tag = "Zoom";
 			hScrollBar.Tag = "Zoom";
 
-			hScrollBar.Position = Convert.ToInt32((1-((float)offsetx/(float)750)) * 50);
-			vScrollBar.Position = Convert.ToInt32((1-((float)offsety/(float)750)) * 50);
+			hScrollBar.Position = Convert.ToInt32((1-((float)offsetx/750)) * 50);
+			vScrollBar.Position = Convert.ToInt32((1-((float)offsety/750)) * 50);
 
 			vScrollBar.Tag = null;
 			hScrollBar.Tag = null;
@@ -678,7 +675,7 @@ namespace HairMaster
 		{
 			if(hScrollBar.Tag == null)
 			{
-				int offsetx = Convert.ToInt32((1-((float)args.Position/(float)50)) * 750);
+				int offsetx = Convert.ToInt32((1-((float)args.Position/50)) * 750);
 				this.workArea.Scroll(false, offsetx);
 			}
 		}
@@ -687,7 +684,7 @@ namespace HairMaster
 		{
 			if(vScrollBar.Tag == null)
 			{
-				int offsety = Convert.ToInt32((1-((float)args.Position/(float)50)) * 750);
+				int offsety = Convert.ToInt32((1-((float)args.Position/50)) * 750);
 				this.workArea.Scroll(true, offsety);
 			}
 		}

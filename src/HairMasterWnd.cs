@@ -106,7 +106,7 @@ namespace HairMaster
 		bool m_isFirst = true;
 		bool m_toBlock = true;
 		private Bradanor.HairMaster.Panels.UPInfo upInfo;
-		private Bradanor.HairMaster.Gui.SkinButton maximazeBtn;
+		private Bradanor.HairMaster.Gui.SkinButton maximizeBtn;
 		private bool isTrialVersion;
 
 		private Hashtable m_returnEntries = new Hashtable();

@@ -495,10 +495,10 @@ namespace HairMaster.Tests
 			Form dlg = m_wnd.OwnedForms.OfType<ItemsManagerDlg>().Single();
 			Size normal = m_wnd.Size;
 
-			((SkinButton)Field(m_wnd, "maximazeBtn")).PerformClick();
+			((SkinButton)Field(m_wnd, "maximizeBtn")).PerformClick();
 			Assert.Equal(Screen.PrimaryScreen.WorkingArea.Size, m_wnd.Size);
 			Point maximized = dlg.Location;
-			((SkinButton)Field(m_wnd, "maximazeBtn")).PerformClick();
+			((SkinButton)Field(m_wnd, "maximizeBtn")).PerformClick();
 			Assert.Equal(m_wnd.MinimumSize, m_wnd.Size);
 			Assert.NotEqual(maximized, dlg.Location);
 		}
