@@ -614,7 +614,7 @@ namespace HairMaster
             this.workArea.CurrentToolIsNone = true;
             this.workArea.Cursor = System.Windows.Forms.Cursors.Default;
             this.workArea.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.workArea.IsCroping = false;
+            this.workArea.IsCropping = false;
             this.workArea.IsEnableHotSpots = true;
             this.workArea.IsLoading = false;
             this.workArea.Location = new System.Drawing.Point(0, 0);

@@ -360,11 +360,11 @@ namespace HairMaster
 				hmToolBar.ButtonSpacing = 20;
 				this.Refresh();
 
-				if( workArea.m_stailingIsVisible)
+				if( workArea.m_stylingIsVisible)
 				{
 					GroupsPanel.Instance.ReloadThumbs();
 				}
-				if( workArea.HasLayers && workArea.m_cpopBoxIsVisible)
+				if( workArea.HasLayers && workArea.m_cropBoxIsVisible)
 				{
 					workArea.SelectedCropBox(true);
 				}
@@ -387,11 +387,11 @@ namespace HairMaster
 				this.areaForResize.Location = new System.Drawing.Point(this.Size.Width - this.areaForResize.Size.Width,
 					this.Size.Height - this.areaForResize.Size.Height);
 				this.Refresh();
-				if( workArea.m_stailingIsVisible)
+				if( workArea.m_stylingIsVisible)
 				{
 					GroupsPanel.Instance.ReloadThumbs();
 				}
-				if( workArea.HasLayers && workArea.m_cpopBoxIsVisible)
+				if( workArea.HasLayers && workArea.m_cropBoxIsVisible)
 				{
 					workArea.SelectedCropBox(true);
 				}

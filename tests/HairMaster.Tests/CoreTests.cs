@@ -372,12 +372,12 @@ namespace HairMaster.Tests
 			Layer main = LoadMarkedPhoto();
 			Image photo = main.BaseImage;
 			m_area.SelectedCropBox(true);
-			Assert.True(m_area.IsCroping && m_area.m_cpopBoxIsVisible);
+			Assert.True(m_area.IsCropping && m_area.m_cropBoxIsVisible);
 			// the box starts 10% inside the photo: drag its top left corner to the photo's centre
 			m_area.Drag(Screen(-80, -40), Screen(0, 0));
 			m_area.ApplyCrop();
 
-			Assert.False(m_area.m_cpopBoxIsVisible);
+			Assert.False(m_area.m_cropBoxIsVisible);
 			Assert.Equal(new Size(80, 40), main.BaseImage.Size);
 			Assert.Equal(new RectangleF(0, 0, 80, 40), main.DisplayRectangle);
 			m_area.Undo();

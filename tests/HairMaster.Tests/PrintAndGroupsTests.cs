@@ -87,7 +87,7 @@ namespace HairMaster.Tests
 		public void GroupThumbClickAddsItsPictureOverTheFaceHairAsHair()
 		{
 			GroupsPanel page = Page(new GroupsPanel());
-			Assert.True(m_area.m_stailingIsVisible);
+			Assert.True(m_area.m_stylingIsVisible);
 			MarkFace();
 			RectangleF face = m_area.FaceRectangle;
 			ThumbView thumbs = Find<ThumbView>(page);
@@ -107,7 +107,7 @@ namespace HairMaster.Tests
 			Assert.Equal(face.Width / 2, eye.DisplayRectangle.Width, 2);
 
 			page.Hide();
-			Assert.False(m_area.m_stailingIsVisible);
+			Assert.False(m_area.m_stylingIsVisible);
 		}
 
 		[Fact]
@@ -161,14 +161,14 @@ namespace HairMaster.Tests
 			ToolsPanel page = Page(new ToolsPanel());
 			CheckBox show = Find<CheckBox>(page);
 			show.Checked = true;
-			Assert.True(m_area.IsCroping && m_area.m_cpopBoxIsVisible);
+			Assert.True(m_area.IsCropping && m_area.m_cropBoxIsVisible);
 			Find<Button>(page).PerformClick();
 			Assert.Equal(new Size(160, 80), m_area.MainLayer.BaseImage.Size);
-			Assert.False(show.Checked || m_area.m_cpopBoxIsVisible);
+			Assert.False(show.Checked || m_area.m_cropBoxIsVisible);
 
 			show.Checked = true;
 			page.Hide();
-			Assert.False(m_area.m_cpopBoxIsVisible);
+			Assert.False(m_area.m_cropBoxIsVisible);
 		}
 
 		[Fact]

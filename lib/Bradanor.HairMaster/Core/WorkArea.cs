@@ -66,9 +66,9 @@ namespace Bradanor.HairMaster.Core
 		private static WorkArea m_instance;
 
 		/// <summary>The group panel shows its styles.</summary>
-		public bool m_stailingIsVisible;
+		public bool m_stylingIsVisible;
 		/// <summary>The crop box is shown.</summary>
-		public bool m_cpopBoxIsVisible;
+		public bool m_cropBoxIsVisible;
 
 		private readonly List<IWAObject> m_items = new List<IWAObject>();
 		private readonly List<Layer> m_captured = new List<Layer>();
@@ -151,7 +151,7 @@ namespace Bradanor.HairMaster.Core
 		}
 
 		/// <summary>The crop box is in use.</summary>
-		public bool IsCroping { get; set; }
+		public bool IsCropping { get; set; }
 
 		/// <summary>A double-click on a layer raises AddToSnapShotClick.</summary>
 		public bool IsEnableHotSpots { get; set; }
@@ -667,16 +667,16 @@ namespace Bradanor.HairMaster.Core
 			Layer main = MainLayer;
 			if (show && main != null)
 			{
-				if (!m_cpopBoxIsVisible)
+				if (!m_cropBoxIsVisible)
 				{
 					m_cropRect = main.DisplayRectangle;
 					m_cropRect.Inflate(-m_cropRect.Width / 10, -m_cropRect.Height / 10);
 				}
-				m_cpopBoxIsVisible = IsCroping = true;
+				m_cropBoxIsVisible = IsCropping = true;
 			}
 			else
 			{
-				m_cpopBoxIsVisible = IsCroping = false;
+				m_cropBoxIsVisible = IsCropping = false;
 			}
 			Invalidate();
 		}
@@ -687,7 +687,7 @@ namespace Bradanor.HairMaster.Core
 		public void ApplyCrop()
 		{
 			Layer main = MainLayer;
-			if (main == null || !m_cpopBoxIsVisible)
+			if (main == null || !m_cropBoxIsVisible)
 				return;
 			RectangleF r = main.DisplayRectangle;
 			RectangleF c = RectangleF.Intersect(r, m_cropRect);
@@ -716,18 +716,18 @@ namespace Bradanor.HairMaster.Core
 		/// </summary>
 		private int CropHit(Point p)
 		{
-			const float t = 6;
+			const float tolerance = 6;
 			RectangleF r = ToScreen(m_cropRect);
-			if (!RectangleF.Inflate(r, t, t).Contains(p))
+			if (!RectangleF.Inflate(r, tolerance, tolerance).Contains(p))
 				return 0;
 			int edges = 0;
-			if (Math.Abs(p.X - r.Left) <= t)
+			if (Math.Abs(p.X - r.Left) <= tolerance)
 				edges |= 1;
-			else if (Math.Abs(p.X - r.Right) <= t)
+			else if (Math.Abs(p.X - r.Right) <= tolerance)
 				edges |= 4;
-			if (Math.Abs(p.Y - r.Top) <= t)
+			if (Math.Abs(p.Y - r.Top) <= tolerance)
 				edges |= 2;
-			else if (Math.Abs(p.Y - r.Bottom) <= t)
+			else if (Math.Abs(p.Y - r.Bottom) <= tolerance)
 				edges |= 8;
 			return edges == 0 ? 15 : edges;
 		}
@@ -790,7 +790,7 @@ namespace Bradanor.HairMaster.Core
 			m_info = new WorkAreaInfo();
 			m_faceMarks = null;
 			ContoursAligned = m_marking = IsLoading = false;
-			m_cpopBoxIsVisible = IsCroping = false;
+			m_cropBoxIsVisible = IsCropping = false;
 			m_zoom = 1;
 			m_shift = PointF.Empty;
 			ClearUndo();
@@ -894,7 +894,7 @@ namespace Bradanor.HairMaster.Core
 			m_faceMarks = info.m_faceMarks;
 			ContoursAligned = info.m_contoursAligned;
 			m_marking = false;
-			m_cpopBoxIsVisible = IsCroping = false;
+			m_cropBoxIsVisible = IsCropping = false;
 			IsLoading = MainLayer != null;
 			ClearUndo();
 			IsModified = !project;
@@ -939,7 +939,7 @@ namespace Bradanor.HairMaster.Core
 				if (e.Button == MouseButtons.Left)
 					AddFaceMark(e.Location);
 			}
-			else if (m_cpopBoxIsVisible && e.Button == MouseButtons.Left && (m_cropEdges = CropHit(e.Location)) != 0)
+			else if (m_cropBoxIsVisible && e.Button == MouseButtons.Left && (m_cropEdges = CropHit(e.Location)) != 0)
 			{
 				m_drag = DragMode.Crop;
 				m_cropStart = m_cropRect;
@@ -1159,7 +1159,7 @@ namespace Bradanor.HairMaster.Core
 				}
 			}
 			Layer main = MainLayer;
-			if (m_cpopBoxIsVisible && main != null)
+			if (m_cropBoxIsVisible && main != null)
 			{
 				using (Region outside = new Region(main.DisplayRectangle))
 				using (Brush shade = new SolidBrush(Color.FromArgb(120, Color.Black)))

@@ -102,7 +102,7 @@ namespace Bradanor.HairMaster.Panels
 		{
 			base.OnVisibleChanged(e);
 			if (WorkArea.Instance != null)
-				WorkArea.Instance.m_stailingIsVisible = this.Visible;
+				WorkArea.Instance.m_stylingIsVisible = this.Visible;
 			if (this.Visible)
 				ReloadThumbs();
 		}

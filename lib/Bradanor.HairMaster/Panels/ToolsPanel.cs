@@ -25,7 +25,7 @@ namespace Bradanor.HairMaster.Panels
 		private void showCropCheck_CheckedChanged(object sender, EventArgs e)
 		{
 			WorkArea.Instance.SelectedCropBox(this.m_showCropCheck.Checked);
-			this.m_cropBtn.Enabled = this.m_showCropCheck.Checked = WorkArea.Instance.IsCroping;
+			this.m_cropBtn.Enabled = this.m_showCropCheck.Checked = WorkArea.Instance.IsCropping;
 		}
 
 		private void cropBtn_Click(object sender, EventArgs e)
