@@ -26,7 +26,7 @@ namespace Bradanor.HairMaster.Gui
 		/// <summary>Raised after Navigate has shown the page (later, from the message loop, as the real control).</summary>
 		public event EventHandler DocumentComplete;
 
-		private TextBox m_text;
+		private TextBox m_textBox;
 		private Timer m_completeTimer;
 
 		public WebBrowserEx()
@@ -34,19 +34,19 @@ namespace Bradanor.HairMaster.Gui
 			m_completeTimer = new Timer();
 			m_completeTimer.Interval = 1;
 			m_completeTimer.Tick += new EventHandler(completeTimer_Tick);
-			m_text = new TextBox();
-			m_text.Multiline = true;
-			m_text.ReadOnly = true;
-			m_text.BorderStyle = BorderStyle.None;
-			m_text.BackColor = System.Drawing.SystemColors.Window;
-			m_text.ScrollBars = ScrollBars.Vertical;
-			this.Controls.Add(m_text);
+			m_textBox = new TextBox();
+			m_textBox.Multiline = true;
+			m_textBox.ReadOnly = true;
+			m_textBox.BorderStyle = BorderStyle.None;
+			m_textBox.BackColor = System.Drawing.SystemColors.Window;
+			m_textBox.ScrollBars = ScrollBars.Vertical;
+			this.Controls.Add(m_textBox);
 		}
 
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize(e);
-			m_text.Bounds = ClientRectangle;	// Mono keeps a docked text box one line high
+			m_textBox.Bounds = ClientRectangle;	// Mono keeps a docked text box one line high
 		}
 
 		#region _ Properties kept from the real control _
@@ -59,8 +59,8 @@ namespace Bradanor.HairMaster.Gui
 
 		public bool ScrollBarsVisible
 		{
-			get { return m_text.ScrollBars != ScrollBars.None; }
-			set { m_text.ScrollBars = value ? ScrollBars.Vertical : ScrollBars.None; }
+			get { return m_textBox.ScrollBars != ScrollBars.None; }
+			set { m_textBox.ScrollBars = value ? ScrollBars.Vertical : ScrollBars.None; }
 		}
 
 		#endregion _ Properties kept from the real control _
@@ -74,7 +74,7 @@ namespace Bradanor.HairMaster.Gui
 			if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 				path = new Uri(path).LocalPath;
 			path = path.Replace('\\', Path.DirectorySeparatorChar);
-			m_text.Text = File.Exists(path) ? HtmlToText(File.ReadAllText(path)) : url;
+			m_textBox.Text = File.Exists(path) ? HtmlToText(File.ReadAllText(path)) : url;
 			m_completeTimer.Start();
 		}
 
@@ -90,7 +90,7 @@ namespace Bradanor.HairMaster.Gui
 		/// </summary>
 		public void AppendHTML(string html)
 		{
-			m_text.Text += HtmlToText(html);
+			m_textBox.Text += HtmlToText(html);
 		}
 
 		/// <summary>

@@ -104,7 +104,7 @@ namespace Bradanor.HairMaster.Gui
 		public SkinButton downBtn;
 
 		private SnapShotCollection m_items = new SnapShotCollection();
-		private int m_first;
+		private int m_firstVisible;
 		private int m_hover = -1;
 		private Size m_itemSize = new Size(55, 60);
 		private int m_itemSpacing = 2;
@@ -168,14 +168,14 @@ namespace Bradanor.HairMaster.Gui
 		{
 			m_items.Add(info.Clone());
 			if (scrollToIt)
-				m_first = Math.Max(0, m_items.Count - VisibleCount);
+				m_firstVisible = Math.Max(0, m_items.Count - VisibleCount);
 			UpdateButtons();
 		}
 
 		public void ClearSnapshots()
 		{
 			m_items.Clear();
-			m_first = 0;
+			m_firstVisible = 0;
 			SetHover(-1);
 			UpdateButtons();
 		}
@@ -202,7 +202,7 @@ namespace Bradanor.HairMaster.Gui
 
 		private Rectangle GetItemRectangle(int index)
 		{
-			return new Rectangle((Width - m_itemSize.Width) / 2, ButtonHeight + m_itemSpacing + (index - m_first) * SlotHeight,
+			return new Rectangle((Width - m_itemSize.Width) / 2, ButtonHeight + m_itemSpacing + (index - m_firstVisible) * SlotHeight,
 				m_itemSize.Width, m_itemSize.Height);
 		}
 
@@ -214,7 +214,7 @@ namespace Bradanor.HairMaster.Gui
 
 		private int HitTest(Point point)
 		{
-			for (int i = m_first; i < m_items.Count && i < m_first + VisibleCount; i++)
+			for (int i = m_firstVisible; i < m_items.Count && i < m_firstVisible + VisibleCount; i++)
 			{
 				if (GetItemRectangle(i).Contains(point))
 					return i;
@@ -224,9 +224,9 @@ namespace Bradanor.HairMaster.Gui
 
 		private void UpdateButtons()
 		{
-			m_first = Math.Max(0, Math.Min(m_first, m_items.Count - VisibleCount));
-			upBtn.Enabled = m_first > 0;
-			downBtn.Enabled = m_first + VisibleCount < m_items.Count;
+			m_firstVisible = Math.Max(0, Math.Min(m_firstVisible, m_items.Count - VisibleCount));
+			upBtn.Enabled = m_firstVisible > 0;
+			downBtn.Enabled = m_firstVisible + VisibleCount < m_items.Count;
 			Invalidate();
 		}
 
@@ -238,13 +238,13 @@ namespace Bradanor.HairMaster.Gui
 
 		private void upBtn_Click(object sender, EventArgs e)
 		{
-			m_first--;
+			m_firstVisible--;
 			UpdateButtons();
 		}
 
 		private void downBtn_Click(object sender, EventArgs e)
 		{
-			m_first++;
+			m_firstVisible++;
 			UpdateButtons();
 		}
 
@@ -308,7 +308,7 @@ namespace Bradanor.HairMaster.Gui
 			Graphics g = e.Graphics;
 			GradientPanel.FillGradient(g, ClientRectangle, 0, StartColor, EndColor, BackColor, LinearGradientMode.Vertical);
 			g.SetClip(new Rectangle(0, ButtonHeight, Width, Height - 2 * ButtonHeight));
-			for (int i = m_first; i < m_items.Count && i < m_first + VisibleCount; i++)
+			for (int i = m_firstVisible; i < m_items.Count && i < m_firstVisible + VisibleCount; i++)
 			{
 				Rectangle rect = GetItemRectangle(i);
 				g.FillRectangle(Brushes.White, rect);

@@ -355,9 +355,8 @@ namespace Bradanor.HairMaster.Gui
 			Rectangle textRect = inner;
 			if (item.m_image != null)
 			{
-				Size size = item.m_image.Size;
 				Rectangle room = ImageBeside ? inner : new Rectangle(inner.X, inner.Y, inner.Width, inner.Height - Font.Height);
-				Rectangle picture = Align(room, size, m_imageAlign);
+				Rectangle picture = Align(room, item.m_image.Size, m_imageAlign);
 				if (disabled)
 					ControlPaint.DrawImageDisabled(g, item.m_image, picture.X, picture.Y, Color.Transparent);
 				else

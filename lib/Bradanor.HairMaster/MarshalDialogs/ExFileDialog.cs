@@ -101,7 +101,7 @@ namespace Bradanor.HairMaster.MarshalDialogs
 		/// </summary>
 		public DialogResult ShowDialog(IWin32Window owner)
 		{
-			string fileName = m_fileName;
+			string previousFileName = m_fileName;
 			using (m_form = BuildForm())
 			{
 				ShowFolder(InitialDirectory);
@@ -111,7 +111,7 @@ namespace Bradanor.HairMaster.MarshalDialogs
 				if (RightControl != null)
 					m_form.Controls.Remove(RightControl);
 				if (result != DialogResult.OK)
-					m_fileName = fileName;
+					m_fileName = previousFileName;
 				return result;
 			}
 		}
@@ -126,9 +126,8 @@ namespace Bradanor.HairMaster.MarshalDialogs
 
 		private Form BuildForm()
 		{
-			FileDlgControlsCaptions c = m_captions;
 			Form form = new Form();
-			form.Text = Caption(c.Title, XmlNodes.FD_Open);
+			form.Text = Caption(m_captions.Title, XmlNodes.FD_Open);
 			form.ShowInTaskbar = false;
 			form.MinimizeBox = false;
 			form.MaximizeBox = false;
@@ -166,17 +165,17 @@ namespace Bradanor.HairMaster.MarshalDialogs
 			Panel bottom = new Panel();
 			bottom.Bounds = new Rectangle(0, 0, w, 64);
 			bottom.Dock = DockStyle.Bottom;
-			AddLabel(bottom, Caption(c.FileName, XmlNodes.FD_FileName), 8, 6, 90);
-			AddLabel(bottom, Caption(c.FilesOfType, XmlNodes.FD_FilesOfType), 8, 36, 90);
+			AddLabel(bottom, Caption(m_captions.FileName, XmlNodes.FD_FileName), 8, 6, 90);
+			AddLabel(bottom, Caption(m_captions.FilesOfType, XmlNodes.FD_FilesOfType), 8, 36, 90);
 			AddLabel(bottom, m_filter, 100, 36, w - 200);
 			this.m_nameBox = new TextBox();
 			this.m_nameBox.Name = "fileNameBox";
 			this.m_nameBox.Bounds = new Rectangle(100, 6, w - 200, 20);
 			this.m_nameBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			bottom.Controls.Add(this.m_nameBox);
-			Button ok = AddButton(bottom, Caption(c.Ok, XmlNodes.FD_Open), w - 92, 4);
+			Button ok = AddButton(bottom, Caption(m_captions.Ok, XmlNodes.FD_Open), w - 92, 4);
 			ok.Click += new EventHandler(okBtn_Click);
-			Button cancel = AddButton(bottom, Caption(c.Cancel, XmlNodes.FD_Cancel), w - 92, 34);
+			Button cancel = AddButton(bottom, Caption(m_captions.Cancel, XmlNodes.FD_Cancel), w - 92, 34);
 			cancel.DialogResult = DialogResult.Cancel;
 			form.Controls.Add(bottom);
 

@@ -112,11 +112,11 @@ namespace Bradanor.HairMaster.Print
 
 		private static void DrawProfile(Graphics g, Rectangle area)
 		{
-			Localizer loc = Localizer.Instance;
+			Localizer localizer = Localizer.Instance;
 			WorkAreaInfo info = WorkArea.Instance.WorkAreaInfo;
-			string text = loc.GetString(XmlNodes.UP_UserName) + ": " + info.UserName + "\n\n" +
-				loc.GetString(XmlNodes.UP_FaceType) + ": " + info.FaceType + "\n\n" +
-				loc.GetString(XmlNodes.UP_ColorType) + ": " + info.ColorType;
+			string text = localizer.GetString(XmlNodes.UP_UserName) + ": " + info.UserName + "\n\n" +
+				localizer.GetString(XmlNodes.UP_FaceType) + ": " + info.FaceType + "\n\n" +
+				localizer.GetString(XmlNodes.UP_ColorType) + ": " + info.ColorType;
 			using (Font font = new Font(FontFamily.GenericSansSerif, 14))
 			{
 				g.DrawString(text, font, Brushes.Black, area);
@@ -140,12 +140,12 @@ namespace Bradanor.HairMaster.Print
 		public Image[] RenderPages()
 		{
 			Rectangle page = new Rectangle(0, 0, 827, 1169);
-			Rectangle margins = Rectangle.Inflate(page, -100, -100);
+			Rectangle marginBounds = Rectangle.Inflate(page, -100, -100);
 			if (PrinterSettings.IsValid)
 			{
 				page = DefaultPageSettings.Bounds;
-				Margins m = DefaultPageSettings.Margins;
-				margins = Rectangle.FromLTRB(m.Left, m.Top, page.Width - m.Right, page.Height - m.Bottom);
+				Margins margins = DefaultPageSettings.Margins;
+				marginBounds = Rectangle.FromLTRB(margins.Left, margins.Top, page.Width - margins.Right, page.Height - margins.Bottom);
 			}
 			ArrayList pages = new ArrayList();
 			PrintPageEventArgs args;
@@ -156,7 +156,7 @@ namespace Bradanor.HairMaster.Print
 				using (Graphics g = Graphics.FromImage(bitmap))
 				{
 					g.Clear(Color.White);
-					args = new PrintPageEventArgs(g, margins, page, DefaultPageSettings);
+					args = new PrintPageEventArgs(g, marginBounds, page, DefaultPageSettings);
 					OnPrintPage(args);
 				}
 				pages.Add(bitmap);
