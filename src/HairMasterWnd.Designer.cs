@@ -146,7 +146,7 @@ namespace HairMaster
             this.hmToolBar.Size = new System.Drawing.Size(1050, 42);
             this.hmToolBar.StartColor = System.Drawing.Color.FromArgb(((int)(((byte)(149)))), ((int)(((byte)(52)))), ((int)(((byte)(63)))));
             this.hmToolBar.TabIndex = 11;
-            this.hmToolBar.WrapableWidth = 50;
+            this.hmToolBar.WrappableWidth = 50;
             this.hmToolBar.Wrappable = false;
             this.hmToolBar.DoubleClick += new System.EventHandler(this.maximizeBtn_Click);
             this.hmToolBar.MouseLeave += new System.EventHandler(this.startAssistantBtn_MouseLeave);

@@ -169,7 +169,7 @@ namespace HairMaster
 			this.toolTip.SetToolTip(this.layerFrontBtn, "Bring layer to front");
 			this.layerFrontBtn.TransparentColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(64)));
 			this.layerFrontBtn.UseVisualStyleBackColor = false;
-			this.layerFrontBtn.Click += new System.EventHandler(this.layerUpBtn_Click);
+			this.layerFrontBtn.Click += new System.EventHandler(this.layerFrontBtn_Click);
 			// 
 			// layerBackBtn
 			// 
@@ -188,7 +188,7 @@ namespace HairMaster
 			this.toolTip.SetToolTip(this.layerBackBtn, "Send layer to back");
 			this.layerBackBtn.TransparentColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(64)));
 			this.layerBackBtn.UseVisualStyleBackColor = false;
-			this.layerBackBtn.Click += new System.EventHandler(this.layerDownBtn_Click);
+			this.layerBackBtn.Click += new System.EventHandler(this.layerBackBtn_Click);
 			// 
 			// layerUpBtn
 			// 
@@ -207,7 +207,7 @@ namespace HairMaster
 			this.toolTip.SetToolTip(this.layerUpBtn, "Bring layer up at one position");
 			this.layerUpBtn.TransparentColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(64)));
 			this.layerUpBtn.UseVisualStyleBackColor = false;
-			this.layerUpBtn.Click += new System.EventHandler(this.layerFrontBtn_Click);
+			this.layerUpBtn.Click += new System.EventHandler(this.layerUpBtn_Click);
 			// 
 			// layerDownBtn
 			// 
@@ -226,7 +226,7 @@ namespace HairMaster
 			this.toolTip.SetToolTip(this.layerDownBtn, "Send layer down at one position");
 			this.layerDownBtn.TransparentColor = System.Drawing.Color.FromArgb(((System.Byte)(0)), ((System.Byte)(0)), ((System.Byte)(64)));
 			this.layerDownBtn.UseVisualStyleBackColor = false;
-			this.layerDownBtn.Click += new System.EventHandler(this.layerBackBtn_Click);
+			this.layerDownBtn.Click += new System.EventHandler(this.layerDownBtn_Click);
 			// 
 			// smallCloseBtn
 			// 
@@ -262,7 +262,7 @@ namespace HairMaster
 			this.layersView.Location = new System.Drawing.Point(0, 32);
 			this.layersView.Name = "layersView";
 			this.layersView.ShowHeader = true;
-			this.layersView.ShowIconConteinerPicture = false;
+			this.layersView.ShowIconContainerPicture = false;
 			this.layersView.Size = new System.Drawing.Size(208, 328);
 			this.layersView.StartColor = System.Drawing.Color.Transparent;
 			this.layersView.TabIndex = 26;
@@ -604,7 +604,7 @@ namespace HairMaster
 			}
 		}
 
-		private void layerUpBtn_Click(object sender, EventArgs e)
+		private void layerFrontBtn_Click(object sender, EventArgs e)
 		{
 			if (m_workArea != null)
 			{
@@ -642,7 +642,7 @@ namespace HairMaster
 			}
 		}
 
-		private void layerDownBtn_Click(object sender, EventArgs e)
+		private void layerBackBtn_Click(object sender, EventArgs e)
 		{
 			if (m_workArea != null)
 			{
@@ -680,7 +680,7 @@ namespace HairMaster
 			}
 		}
 
-		private void layerFrontBtn_Click(object sender, EventArgs e)
+		private void layerUpBtn_Click(object sender, EventArgs e)
 		{
 			if (m_workArea != null)
 			{
@@ -719,7 +719,7 @@ namespace HairMaster
 			}
 		}
 
-		private void layerBackBtn_Click(object sender, EventArgs e)
+		private void layerDownBtn_Click(object sender, EventArgs e)
 		{
 			if (m_workArea != null)
 			{

@@ -86,7 +86,7 @@ namespace Bradanor.HairMaster.Gui
 		}
 
 		/// <summary>Draws a frame around each picture.</summary>
-		public bool ShowIconConteinerPicture { get; set; }
+		public bool ShowIconContainerPicture { get; set; }
 
 		/// <summary>The back of a normal item (stretched).</summary>
 		public Image ThumbBackImage { get; set; }
@@ -361,7 +361,7 @@ namespace Bradanor.HairMaster.Gui
 					ControlPaint.DrawImageDisabled(g, item.m_image, picture.X, picture.Y, Color.Transparent);
 				else
 					g.DrawImage(item.m_image, picture);
-				if (ShowIconConteinerPicture)
+				if (ShowIconContainerPicture)
 					g.DrawRectangle(SystemPens.ControlDark, Rectangle.Inflate(picture, 1, 1));
 
 				if (!ImageBeside)

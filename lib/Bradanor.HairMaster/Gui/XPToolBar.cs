@@ -64,7 +64,7 @@ namespace Bradanor.HairMaster.Gui
 		public int ButtonCornerRadius { get; set; }
 
 		/// <summary>When Wrappable, a button starts a new row where less than this is left on the right.</summary>
-		public int WrapableWidth { get; set; }
+		public int WrappableWidth { get; set; }
 
 		public ImageCollection NormalImages
 		{
@@ -124,7 +124,7 @@ namespace Bradanor.HairMaster.Gui
 			{
 				if (!Buttons[i].Visible)
 					continue;
-				if (Wrappable && x > ButtonsOffset && x + size.Width > Width - WrapableWidth)
+				if (Wrappable && x > ButtonsOffset && x + size.Width > Width - WrappableWidth)
 				{
 					x = ButtonsOffset;
 					y += size.Height + 2;
